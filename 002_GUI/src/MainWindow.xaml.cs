@@ -90,7 +90,7 @@ namespace GUI
             if (body.Contains(@"<TD><B>Dvdid: </B>"))
             {
                 int pos = body.IndexOf(@"<TD><B>Dvdid: </B>") + 18;
-                int _pos = body.IndexOf(@"</TD></TR>" + "\r\n" + @"<TR>" + "\r\n" + @"<TD><B>Downloads: </B>");
+                int _pos = body.IndexOf(@"</TD>", pos);
 
                 string id = body.Substring(pos, _pos - pos);
 
