@@ -119,7 +119,6 @@ namespace GUI
         private void MovieSearch()
         {
             string criteria = txtSearchCriteria.Text;
-            criteria = criteria.Replace(" ", "+");
             criteria = criteria.Replace("'", ""); // Apostrophes are problematic and can be removed
             criteria = HttpUtility.UrlEncode(criteria);
 
