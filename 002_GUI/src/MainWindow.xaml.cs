@@ -23,6 +23,9 @@ namespace GUI
         //DvdXml Search url
         string searchurl = @"http://www.dvdxml.com/search.php?q={0}&t=1";
 
+        //Page to show again once the login post has loaded
+        Uri cachedSiteUri;
+
         #region MAINWINDOW EVENT HANDLERS
 
         public MainWindow()
@@ -75,6 +78,15 @@ namespace GUI
             //http://stackoverflow.com/questions/655453/wpf-webbrowser-control-get-elements-after-document-is-rendered
             mshtml.IHTMLDocument2 htmlDoc = WebBrowser.Document as mshtml.IHTMLDocument2;
             string body = htmlDoc.body.innerHTML;
+
+            //Reset the browsers location after the login post
+            if (cachedSiteUri != null)
+            {
+                Uri uri = cachedSiteUri;
+                cachedSiteUri = null;
+                this.WebBrowser.Navigate(uri);
+                return;
+            }
 
             //Check if the client is signed in by looking out for the login button
             if(body.Contains(@"<INPUT class=button value=Login type=submit name=userlogin>"))
@@ -306,19 +318,13 @@ namespace GUI
             //WPF Webbrowser does not naturally post (getting round this found here: http://stackoverflow.com/questions/536262/navigation-to-a-post-request-url-in-wpf-webbrowser-tm)
 
             //Store the current page
-            Uri cachedSiteUri = this.WebBrowser.Source;
+            cachedSiteUri = this.WebBrowser.Source;
 
             //Do the login post
             string postData = string.Format(@"username={0}&userpass={1}&userlogin=Login", HttpUtility.UrlEncode(ldw.Username), HttpUtility.UrlEncode(ldw.Password));
             byte[] postDataBytes = Encoding.UTF8.GetBytes(postData);
             string additionalHeaders = @"Content-Type: application/x-www-form-urlencoded" + "\r\n" + "Content-Length: " + postDataBytes.Length + "\r\n\r\n";
-            this.WebBrowser.Navigate(new Uri("http://www.dvdxml.com/news.php"), null, postDataBytes, additionalHeaders);
-
-            //Reset the browsers location
-            if (cachedSiteUri != null)
-            {
-                this.WebBrowser.Navigate(cachedSiteUri);
-            }
+            this.WebBrowser.Navigate(new Uri("https://www.dvdxml.com/news.php"), null, postDataBytes, additionalHeaders);
         }
     }
 }
