@@ -75,10 +75,6 @@ namespace GUI
 
         public void WebBrowser_LoadCompleted(object sender, NavigationEventArgs e)
         {
-            //http://stackoverflow.com/questions/655453/wpf-webbrowser-control-get-elements-after-document-is-rendered
-            mshtml.IHTMLDocument2 htmlDoc = WebBrowser.Document as mshtml.IHTMLDocument2;
-            string body = htmlDoc.body.innerHTML;
-
             //Reset the browsers location after the login post
             if (cachedSiteUri != null)
             {
@@ -87,6 +83,10 @@ namespace GUI
                 this.WebBrowser.Navigate(uri);
                 return;
             }
+
+            //http://stackoverflow.com/questions/655453/wpf-webbrowser-control-get-elements-after-document-is-rendered
+            mshtml.IHTMLDocument2 htmlDoc = WebBrowser.Document as mshtml.IHTMLDocument2;
+            string body = htmlDoc.body.innerHTML;
 
             //Check if the client is signed in by looking out for the login button
             if(body.Contains(@"<INPUT class=button value=Login type=submit name=userlogin>"))
