@@ -102,9 +102,9 @@ namespace GUI
             if (body.Contains(@"<TD><B>Dvdid: </B>"))
             {
                 int pos = body.IndexOf(@"<TD><B>Dvdid: </B>") + 18;
-                int _pos = body.IndexOf(@"</TD>", pos);
+                int endPos = body.IndexOf(@"</TD>", pos);
 
-                string id = body.Substring(pos, _pos - pos);
+                string id = body.Substring(pos, endPos - pos);
 
                 lblWebDvdIdValue.Content = id;
             }
@@ -282,17 +282,17 @@ namespace GUI
 
         private void btnEdit_Click(object sender, RoutedEventArgs e)
         {
-            bool b = false;
+            bool noDvdIdSaved = false;
             if (lblCurrentDvdIdValue.Content == null)
             {
-                b = true;
+                noDvdIdSaved = true;
             }
             else if (lblCurrentDvdIdValue.Content.ToString().Length == 0)
             {
-                b = true;
+                noDvdIdSaved = true;
             }
 
-            if (b)
+            if (noDvdIdSaved)
             {
                 MessageBox.Show("Cannot edit the DvdInfoCache file for this movie.\r\n\r\nNo DvdId has been saved.");
                 return;
